@@ -1,0 +1,128 @@
+using System.Windows;
+using System.Windows.Controls;
+using ShooterKinect.Kinect;
+using ShooterKinect.Kinect.Visualizers;
+using ShooterKinect.DataTypes;
+using Server.DataTypes;
+using ShooterKinect.CalibrationUtilities.Geometry;
+using ShooterKinect.CalibrationUtilities.Procrustes;
+using System.Threading;
+using Server;
+using ShooterKinect.Kinect.Visualizers.DrawingActions;
+using Server.Background;
+using ShooterKinect.CommandLineParser;
+
+namespace ARShooter
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        /// <summary>
+        /// Created each time debug mode is checked and closed when it is unchecked or the main
+        /// window unloads; null until debug mode is first turned on.
+        /// </summary>
+        private DebugWindow debug;
+
+
+        /// <summary>
+        /// Set once the first game thread starts; after that the button resets rather than creates
+        /// the server.
+        /// </summary>
+        bool _GameStarted = false;
+        private System.Threading.Thread _ServerThread;
+
+        Server.Server game;
+
+
+        public MainWindow()
+        {
+
+        }
+        private void Window_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (debug != null)
+            {
+                debug.Hide();
+                debug.Close();
+            }
+
+            SensorsHandler.CurrentInstance.DisconnectFromAllSensors();
+        }
+
+        private void mainWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+            gameViewer.Visibility = System.Windows.Visibility.Hidden;
+            
+            // Reads the handler's CurrentInstance when the window loads, before any game is
+            // started; the value itself is not kept.
+            var k2 = MultipleKinectHandler.CurrentInstance;
+        }
+        private void button1_Click(object sender, RoutedEventArgs e)
+        {
+            // On reset the running server thread is aborted and a new thread runs StartNewGame on
+            // the same Server object.
+            if (_GameStarted)
+            {
+                _ServerThread.Abort();
+                this.StartNewGame();
+
+                ShooterKinect.Visualizers.CurrentInstance.Reset();
+            }
+            else
+            {
+                btnStartGame.Content = "Reset Game!";
+                
+                // The server is built only on the first click, so later resets reuse this instance
+                // and its sensor handler.
+                this.game = new Server.Server(MultipleKinectHandler.CurrentInstance, 2);
+                this.StartNewGame();
+            }
+            this.DataContext = this.game;
+            
+            this.gameViewer.Visibility = System.Windows.Visibility.Visible;
+
+            this.gameViewer.DataContext = Server.Game.ShooterGame.CurrentInstance;
+
+        }
+        void StartNewGame()
+        {
+            // The game runs on its own thread so the UI thread stays responsive; this field always
+            // holds the latest thread.
+            this._ServerThread = new System.Threading.Thread(this.game.StartNewGame);
+            this._ServerThread.Start();
+
+            this._GameStarted = true;
+        }
+
+        private void CurrentInstance_SkeletonsUpdated(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+        }
+
+        private void button2_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void checkBox1_debugmode_Unchecked(object sender, RoutedEventArgs e)
+        {
+            if (this.debug != null)
+            {
+                this.debug.Hide();
+                this.debug.Close();
+
+            }
+            SensorsHandler.CurrentInstance.Debugmode = false;
+        }
+
+        private void checkBox1_debugmode_Checked(object sender, RoutedEventArgs e)
+        {
+            // A new window is made on every check, replacing any reference to an earlier one.
+            this.debug = new DebugWindow();
+            this.debug.Show();
+            SensorsHandler.CurrentInstance.Debugmode = true;
+        }
+
+
+    }
+}
