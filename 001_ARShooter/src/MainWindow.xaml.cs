@@ -1,16 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using ShooterKinect.Kinect;
-using ShooterKinect.Kinect.Visualizers;
-using ShooterKinect.DataTypes;
-using Server.DataTypes;
-using ShooterKinect.CalibrationUtilities.Geometry;
-using ShooterKinect.CalibrationUtilities.Procrustes;
 using System.Threading;
 using Server;
-using ShooterKinect.Kinect.Visualizers.DrawingActions;
-using Server.Background;
-using ShooterKinect.CommandLineParser;
 
 namespace ARShooter
 {

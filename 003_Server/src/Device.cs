@@ -4,7 +4,7 @@ using SharedCode;
 
 namespace Server
 {
-using Server.Game;
+using global::Server.Game;
 using System;
 using System.Collections.Generic;
     using System.Threading;

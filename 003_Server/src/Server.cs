@@ -524,7 +524,7 @@ namespace Server
         }
         private void Log(string sMessage)
         {
-            Logger.Log(LogLevel.Info,"Server", sMessage);
+            Logger.Log(LogType.Info,"Server", sMessage);
             AddToAllLog(sMessage);
 
         }

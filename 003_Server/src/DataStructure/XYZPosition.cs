@@ -2,7 +2,7 @@ namespace Server.DataStructure
 {
     using System.Runtime.Serialization;
     using Microsoft.Xna.Framework;
-    using Server.Game;
+    using global::Server.Game;
 
     [DataContract]
     public class XYZPosition

@@ -5,9 +5,9 @@ namespace Server.Game
     using System.Runtime.Serialization;
     using System.Net.Sockets;
     using System.Collections.ObjectModel;
-    using Server;
+    using global::Server;
     using SharedCode;
-    using Server.DataStructure;
+    using global::Server.DataStructure;
 
     [DataContract]
     public class ShooterGame : NotifyObject

@@ -6,7 +6,7 @@ namespace Server.GameObjects
     using System.Runtime.Serialization;
     using System.Runtime.Serialization.Json; 
     using System.Text;
-    using Server.Game;
+    using global::Server.Game;
 
     [DataContract]
     public class CommunicationInfo

@@ -2,7 +2,7 @@ namespace Server.GameObjects
 {
     using System.Runtime.Serialization;
 
-    using Server.DataStructure;
+    using global::Server.DataStructure;
 
     [DataContract]
     public abstract class MovableObject   : GameObjectBase

@@ -1,6 +1,6 @@
 namespace Server.GameObjects
 {
-    using Server.DataStructure;
+    using global::Server.DataStructure;
     using System.Runtime.Serialization;
 
     /// <summary>

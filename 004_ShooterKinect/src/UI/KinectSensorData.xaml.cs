@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ShooterKinect.Kinect;
 using System.Windows.Media;
-using ShooterKinect.WPF;
 using System.ComponentModel;
 using System.Windows.Threading;
 
