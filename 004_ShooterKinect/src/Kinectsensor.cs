@@ -165,6 +165,14 @@ namespace ShooterKinect
         /// <param name="filename">The filename.</param>
         public void Load(string filename)
         {
+            if (!System.IO.File.Exists(filename))
+                return;
+            string[] lines = System.IO.File.ReadAllLines(filename);
+            KinectSensorPosition = ParseVector(lines[0]);
+            KinectOrientation = ParseVector(lines[1]);
+            SetupPosition = true;
+            SetupOrientation = true;
+            SetupLoadedFromFile = true;
         }
         /// <summary>
         /// Saves to the specified filename.
@@ -172,6 +180,21 @@ namespace ShooterKinect
         /// <param name="filename">The filename.</param>
         public void Save(string filename)
         { 
+            System.IO.File.WriteAllLines(filename, new string[] { FormatVector(KinectSensorPosition), FormatVector(KinectOrientation) });
+        }
+
+        /// <summary>
+        /// One vector a line, "X Y Z", in a form that reads the same under any culture.
+        /// </summary>
+        private static string FormatVector(Vector3 v)
+        {
+            return string.Join(" ", new float[] { v.X, v.Y, v.Z }.Select(f => f.ToString("R", System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+        }
+
+        private static Vector3 ParseVector(string line)
+        {
+            float[] f = line.Split(' ').Select(t => float.Parse(t, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            return new Vector3(f[0], f[1], f[2]);
         }
     }
 

@@ -48,6 +48,8 @@ namespace ShooterKinect.UI.Setups
             // the property also rebuilds the transform matrix.
             SensorsHandler.CurrentInstance.CurrentSetup.KinectOrientation = new Vector3(x, Angle.Text.ToRadianFromDegreeString(), z);
             SensorsHandler.CurrentInstance.CurrentSetup.SetupOrientation = true;
+            // Loaded again by MultipleKinectHandler at the next start.
+            SensorsHandler.CurrentInstance.CurrentSetup.Save("MainSettings.txt");
             // ShowInTaskbar is cleared before closing because MainSensorSetupStatus reads it to
             // decide whether its window is still open.
             SetupsWindow.CurrentWindow.ShowInTaskbar = false;
