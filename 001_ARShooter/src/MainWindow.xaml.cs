@@ -30,6 +30,7 @@ namespace ARShooter
 
         public MainWindow()
         {
+            InitializeComponent();
 
         }
         private void Window_Unloaded(object sender, RoutedEventArgs e)
@@ -60,6 +61,9 @@ namespace ARShooter
                 _ServerThread.Abort();
                 this.StartNewGame();
 
+                // Lets the sensor handler make visualizers for the players of the new round.
+                SensorsHandler.CurrentInstance.StopandResetAll();
+
                 ShooterKinect.Visualizers.CurrentInstance.Reset();
             }
             else
@@ -75,7 +79,8 @@ namespace ARShooter
             
             this.gameViewer.Visibility = System.Windows.Visibility.Visible;
 
-            this.gameViewer.DataContext = Server.Game.ShooterGame.CurrentInstance;
+            // Follows the server's game, which StartNewGame replaces on its own thread.
+            this.gameViewer.SetBinding(DataContextProperty, "SGame");
 
         }
         void StartNewGame()
