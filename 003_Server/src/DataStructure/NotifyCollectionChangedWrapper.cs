@@ -72,10 +72,10 @@ namespace Server.DataStructure
 
         private void Collection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            CollectionChangedWrapperEventData[] subscribers;
+            List<CollectionChangedWrapperEventData> subscribers;
             lock (_Subscribers)
             {
-                subscribers = new List<CollectionChangedWrapperEventData>(_Subscribers.Values).ToArray();
+                subscribers = new List<CollectionChangedWrapperEventData>(_Subscribers.Values);
             }
             foreach (CollectionChangedWrapperEventData data in subscribers)
             {
