@@ -115,7 +115,7 @@ using System.Collections.Generic;
             rdo.thisSocket = _tcpSocket;
 
             // Each receive handles one buffer and then rearms itself through HandleDrviceMessage,
-            // giving a continuous read loop on the socket.
+            // until a read of zero bytes shows that the phone has gone.
             _tcpSocket.BeginReceive(rdo.dataBuffer, 0, rdo.dataBuffer.Length,
              SocketFlags.None, new AsyncCallback(OnDataReceived), rdo);
         }
@@ -124,6 +124,10 @@ using System.Collections.Generic;
         {
             ReadDataObject rdo = (ReadDataObject)asyn.AsyncState;
             int recv = rdo.thisSocket.EndReceive(asyn);
+            if (recv == 0)
+            {
+                return;
+            }
             // The extra char stays as a null character, which Trim removes before handling.
             char[] mychars = new char[recv + 1];
             Decoder d = Encoding.UTF8.GetDecoder();

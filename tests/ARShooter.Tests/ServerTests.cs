@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -29,24 +28,22 @@ namespace ARShooter.Tests
     }
 
     /// <summary>
-    /// A phone on the game's TCP line protocol. It stays open: the server's read loop outlives the
-    /// test run.
+    /// A phone on the game's TCP line protocol.
     /// </summary>
     internal class Phone
     {
-        private static readonly List<TcpClient> Open = new List<TcpClient>();
+        private readonly TcpClient _Client = new TcpClient();
         private readonly StreamReader _Reader;
         private readonly Stream _Stream;
 
         public Phone()
         {
-            var client = new TcpClient();
             DateTime deadline = DateTime.Now.AddSeconds(10);
             while (true)
             {
                 try
                 {
-                    client.Connect(IPAddress.Loopback, 1234);
+                    _Client.Connect(IPAddress.Loopback, 1234);
                     break;
                 }
                 catch (SocketException) when (DateTime.Now < deadline)
@@ -54,9 +51,8 @@ namespace ARShooter.Tests
                     Thread.Sleep(100);
                 }
             }
-            client.ReceiveTimeout = 10000;
-            Open.Add(client);
-            _Stream = client.GetStream();
+            _Client.ReceiveTimeout = 10000;
+            _Stream = _Client.GetStream();
             _Reader = new StreamReader(_Stream, Encoding.ASCII);
         }
 
@@ -69,6 +65,11 @@ namespace ARShooter.Tests
         {
             byte[] data = Encoding.ASCII.GetBytes(message + "\n");
             _Stream.Write(data, 0, data.Length);
+        }
+
+        public void Close()
+        {
+            _Client.Close();
         }
 
         /// <summary>
@@ -176,6 +177,15 @@ namespace ARShooter.Tests
                 Assert.StartsWith("{", line);
             }
             Assert.Equal(1, ShooterGame.CurrentInstance.PlayersCount);
+
+            // The phones leave, the loser first: the winner is still served, and so is discovery.
+            bobPhone.Close();
+            for (int state = 0; state < 3; state++)
+            {
+                annPhone.ReadStateUntil(s => true);
+            }
+            annPhone.Close();
+            DiscoveryDatagramComesBackUnchanged();
         }
 
         [Fact]
