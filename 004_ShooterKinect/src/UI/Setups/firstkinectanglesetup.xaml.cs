@@ -51,9 +51,13 @@ namespace ShooterKinect.UI.Setups
             // Loaded again by MultipleKinectHandler at the next start.
             SensorsHandler.CurrentInstance.CurrentSetup.Save("MainSettings.txt");
             // ShowInTaskbar is cleared before closing because MainSensorSetupStatus reads it to
-            // decide whether its window is still open.
-            SetupsWindow.CurrentWindow.ShowInTaskbar = false;
-            SetupsWindow.CurrentWindow.Close();
+            // decide whether its window is still open. The debug view's copy may have no setup
+            // window to close.
+            if (SetupsWindow.CurrentWindow != null)
+            {
+                SetupsWindow.CurrentWindow.ShowInTaskbar = false;
+                SetupsWindow.CurrentWindow.Close();
+            }
         }
 
 
