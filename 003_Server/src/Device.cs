@@ -37,7 +37,7 @@ using System.Collections.Generic;
                 if (value != _DeviceId)
                 {
                     _DeviceId = value;
-                    this.NotifyPropertyChanged("playerId"); 
+                    this.NotifyPropertyChanged("DeviceId");
                 }
             }
         }
@@ -101,6 +101,11 @@ using System.Collections.Generic;
             // One Receive call reads at most 1024 bytes and may return a partial or merged
             // message; a reply is assumed to arrive in one read.
             int recv = CommunicationSocket.Receive(data);
+            // A read of zero bytes means that the phone has closed its connection.
+            if (recv == 0)
+            {
+                throw new SocketException((int)SocketError.Disconnecting);
+            }
             char[] mychars = new char[recv];
             Decoder d = Encoding.UTF8.GetDecoder();
             d.GetChars(data, 0, recv, mychars, 0);
@@ -115,7 +120,7 @@ using System.Collections.Generic;
             rdo.thisSocket = _tcpSocket;
 
             // Each receive handles one buffer and then rearms itself through HandleDrviceMessage,
-            // until a read of zero bytes shows that the phone has gone.
+            // until a read of zero bytes or a broken connection shows that the phone has gone.
             _tcpSocket.BeginReceive(rdo.dataBuffer, 0, rdo.dataBuffer.Length,
              SocketFlags.None, new AsyncCallback(OnDataReceived), rdo);
         }
@@ -123,7 +128,17 @@ using System.Collections.Generic;
         private void OnDataReceived(IAsyncResult asyn)
         {
             ReadDataObject rdo = (ReadDataObject)asyn.AsyncState;
-            int recv = rdo.thisSocket.EndReceive(asyn);
+            int recv;
+            try
+            {
+                recv = rdo.thisSocket.EndReceive(asyn);
+            }
+            catch (SocketException ex)
+            {
+                // The phone's connection broke (it was reset): this read loop ends, as on a close.
+                Logger.Error("Device:" + DeviceId, ex.Message);
+                return;
+            }
             if (recv == 0)
             {
                 return;
@@ -251,13 +266,17 @@ using System.Collections.Generic;
                     if (hit)
                     {
                         // Each hit removes 10 health; with the starting 50 a player dies on the
-                        // fifth hit.
-                        p.CurrentHealth -= 10; //change injury state
-                        if (p.CurrentHealth <= 0) //is player dead
+                        // fifth hit. Two phones shooting the same player at once take turns here,
+                        // so no hit is lost.
+                        lock (p)
                         {
-                            // Death is only signalled here; removal and winner detection happen
-                            // elsewhere once this event is set.
-                            p.Device.PlayerDeath.Set(); //set death event
+                            p.CurrentHealth -= 10; //change injury state
+                            if (p.CurrentHealth <= 0) //is player dead
+                            {
+                                // Death is only signalled here; removal and winner detection happen
+                                // elsewhere once this event is set.
+                                p.Device.PlayerDeath.Set(); //set death event
+                            }
                         }
                     }
                 }

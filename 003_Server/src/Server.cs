@@ -294,9 +294,12 @@ namespace Server
                 return null;
             }
         }
+        /// <summary>
+        /// Returns once the round is played out: in gameplay with at most one player left.
+        /// </summary>
         private void ServerStatusAndResoursesChecker()
         {
-            while (true)
+            while (SGame.Status != GameStatus.GAMEPLAY || SGame.GetPlayersCount() > 1)
             {
                 Thread.Sleep(1000);
                  
@@ -430,9 +433,10 @@ namespace Server
         /// </summary>
         private void StartPlayer(object player)
         {
+            GamePlayer currentPlayer = (GamePlayer)player;
+            bool signalled = false;
             try
             {
-                GamePlayer currentPlayer = (GamePlayer)player;
                 while (true)
                 {
                     if (currentPlayer.Device.IdentifyPlayer((_PlayersIdList.Count > 0) ? _PlayersIdList.ToArray() : new int[] { 1, 2 }))
@@ -456,9 +460,10 @@ namespace Server
                     currentPlayer.Visualizer.TakePic();
                 }
                 
-                // Each player signals once, after its visualizer is bound; a missing signal leaves
-                // PlayersManager waiting for good.
+                // Each player signals once, after its visualizer is bound; a player that fails
+                // before this is signalled off in the catch below.
                 _allPlayersReady.Signal();
+                signalled = true;
                 _startShooting.WaitOne();
 
                 currentPlayer.Device.Go();
@@ -475,6 +480,14 @@ namespace Server
             }
             catch (Exception e)
             {
+                // A phone that fails before it is ready (it closed or its connection broke) leaves
+                // the round and is counted off, so PlayersManager does not wait for it. A reset's
+                // abort is not such a failure.
+                if (!signalled && !(e is ThreadAbortException))
+                {
+                    SGame.removePlayerAndCheckWinner(currentPlayer);
+                    _allPlayersReady.Signal();
+                }
                 Thread.CurrentThread.Abort(e);
             }
         }

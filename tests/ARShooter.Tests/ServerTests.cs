@@ -73,6 +73,15 @@ namespace ARShooter.Tests
         }
 
         /// <summary>
+        /// Drops the connection at once (a reset), as a phone that loses its network may.
+        /// </summary>
+        public void Reset()
+        {
+            _Client.Client.LingerState = new LingerOption(true, 0);
+            _Client.Client.Close();
+        }
+
+        /// <summary>
         /// Reads state lines until one fulfils the condition.
         /// </summary>
         public JsonElement ReadStateUntil(Func<JsonElement, bool> condition)
@@ -159,6 +168,7 @@ namespace ARShooter.Tests
             annBody.Position = Bodies.Point(1f, 0.9f, 1.2f);
             JsonElement taken = annPhone.ReadStateUntil(s => Phone.Packages(s).Any(p => p.GetProperty("Id").GetInt32() == 1 && p.GetProperty("LatestAction").GetInt32() == 3));
             Assert.Equal(110, Phone.Health(taken));
+            Assert.Equal(100, ann.HealthPercentage);
             Assert.DoesNotContain(Phone.Packages(annPhone.ReadStateUntil(s => true)), p => p.GetProperty("Id").GetInt32() == 1);
             Assert.DoesNotContain(ShooterGame.CurrentInstance.Field.HealthPackagesList, p => p.Id == 1);
 
@@ -177,14 +187,17 @@ namespace ARShooter.Tests
                 Assert.StartsWith("{", line);
             }
             Assert.Equal(1, ShooterGame.CurrentInstance.PlayersCount);
+            Assert.True(SpinWait.SpinUntil(() => ShooterGame.CurrentInstance.Status == GameStatus.TOREPLAYE, 5000));
 
-            // The phones leave, the loser first: the winner is still served, and so is discovery.
+            // The phones leave, the loser first: the winner is still served. Her connection then
+            // breaks, and the server still serves discovery.
             bobPhone.Close();
             for (int state = 0; state < 3; state++)
             {
                 annPhone.ReadStateUntil(s => true);
             }
-            annPhone.Close();
+            annPhone.Reset();
+            Thread.Sleep(200);
             DiscoveryDatagramComesBackUnchanged();
         }
 

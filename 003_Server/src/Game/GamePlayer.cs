@@ -81,9 +81,9 @@ namespace Server.Game
                     _CurrentHealth = _CurrentHealth > MaxHealth ? MaxHealth  : _CurrentHealth;
                     if (Visualizer  != null)
                     {
-                        // The bar value is MaxHealth/100 times CurrentHealth; with 110 and 50 that
-                        // gives 1.1 * 50 = 55.
-                        Visualizer.HealthPercentage = (MaxHealth / 100) * CurrentHealth;
+                        // The bar value is CurrentHealth as a percentage of MaxHealth; with 110 and
+                        // 55 that gives 50.
+                        Visualizer.HealthPercentage = CurrentHealth / MaxHealth * 100;
                     }
                     this.NotifyPropertyChanged("CurrentHealth");
                 }
@@ -103,7 +103,7 @@ namespace Server.Game
                     {
                         // Same formula as in CurrentHealth, recomputed because it depends on both
                         // values.
-                        Visualizer.HealthPercentage = (MaxHealth / 100) * CurrentHealth;
+                        Visualizer.HealthPercentage = CurrentHealth / MaxHealth * 100;
                     }
                     this.NotifyPropertyChanged("MaxHealth");
                 }

@@ -90,7 +90,7 @@ namespace Server.Game
                 if (value != _PlayersList)
                 {
                     _PlayersList = value;
-                    this.NotifyPropertyChanged("PlayerList");
+                    this.NotifyPropertyChanged("PlayersList");
                 }
             }
         }
