@@ -23,6 +23,7 @@ namespace ShooterKinect
         public Setup()
         {
             _KinectSensorPosition = new Vector3(0,0,0);
+            BuildMatrix();
         }
 
         /// <summary>

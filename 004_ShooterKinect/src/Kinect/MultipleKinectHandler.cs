@@ -127,8 +127,12 @@ namespace ShooterKinect.Kinect
                     if (sensor != null)
                     {
                         bool trackersuccess = false;
+                        // Set when any player's skeleton from this sensor was not found again, so
+                        // that the search through the other sensors runs.
+                        bool anyLost = false;
                         foreach (PlayerVisualizer pv in Visualizers.CurrentInstance.AllVisualizers)
                         {
+                            trackersuccess = false;
                             PlayerKinectSkeletonWrapper playerwrapper = pv.MultipleKinectSkeletons.FirstOrDefault(wrapper => wrapper.Source == sensor);
 
                             if (playerwrapper != null && playerwrapper.Skeleton != null)
@@ -144,10 +148,11 @@ namespace ShooterKinect.Kinect
                                     }
                                 }
                             }
+                            anyLost = anyLost || !trackersuccess;
                         }
 
 
-                        if (!trackersuccess)
+                        if (anyLost)
                         {
                             foreach (PlayerVisualizer pv in Visualizers.CurrentInstance.AllVisualizers)
                             {

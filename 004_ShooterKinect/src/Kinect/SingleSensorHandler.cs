@@ -200,8 +200,9 @@ namespace ShooterKinect.Kinect
                         Sensor.ColorStream.Enable(ColorImageFormat.RgbResolution640x480Fps30);
                         Sensor.DepthStream.Enable();
                         Sensor.SkeletonStream.Enable();
-                        // Start can run again after a deferred retry, which attaches this handler
-                        // again; frames would then be processed more than once.
+                        // Start can run again after a deferred retry or a Stop, so the handler is
+                        // taken off first and each frame is processed once.
+                        Sensor.AllFramesReady -= Sensor_AllFramesReady;
                         Sensor.AllFramesReady += new EventHandler<AllFramesReadyEventArgs>(Sensor_AllFramesReady);
                         Sensor.Start();
                     }
@@ -211,7 +212,9 @@ namespace ShooterKinect.Kinect
                 catch (Exception e)
                 {
                     // Any failure is treated like a sensor that is not ready: the start is retried
-                    // on the next Connected status.
+                    // on the next Connected status. The error is logged, since a sensor that
+                    // already reports Connected (held by another program) sends no new status.
+                    Logger.Error("SingleSensorHandler.Start()", e.Message);
                     _startwhenconnected = true;
                 }
             }
@@ -241,8 +244,11 @@ namespace ShooterKinect.Kinect
         public void DrawSkeletons(List<PlayerVisualizer> persons)
         {
             
-            // BitmapToShow exists only after the first color frame; before that this is null.
+            // BitmapToShow exists only after the first color frame; before that there is nothing
+            // to draw on.
             WriteableBitmap bitmap =  this.BitmapToShow ;
+            if (bitmap == null)
+                return;
             bitmap.Lock();
               // Wraps the WPF back buffer without copying, so GDI+ draws straight into it while it
               // is locked. The 32bpp RGB format matches the Bgr32 layout.
