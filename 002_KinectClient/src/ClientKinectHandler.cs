@@ -96,13 +96,17 @@ namespace KinectClient
 
         /// <summary>
         /// Returns an empty string on success, otherwise the exception text for display; on failure
-        /// the connection flags keep their previous values.
+        /// the client is not connected. An earlier client is released first.
         /// </summary>
         public string ConnectToServer()
         {
             string result = "";
             try
             {
+                if (ServiceClient != null)
+                {
+                    ServiceClient.Abort();
+                }
                 // The endpoint configuration name has to exist in the application configuration;
                 // only the host part comes from the operator, while port 8000 and the service path
                 // are fixed.
@@ -115,6 +119,7 @@ namespace KinectClient
             catch (Exception e)
             {
                 result = e.ToString();
+                isClientConnected = false;
                 Logger.Error("ClientKinectHandler.ConnectToServer(): " + e.Source, e.Message + System.Environment.NewLine + e.ToString());
             }
 
@@ -147,7 +152,8 @@ namespace KinectClient
 
         /// <summary>
         /// Does nothing when not connected and running or when there are no skeletons; a send
-        /// failure is logged and the next update simply tries again.
+        /// failure is logged and the next update simply tries again, unless it faulted the channel:
+        /// then the client is no longer connected, and Connect makes a new one.
         /// </summary>
         public void SendSkeletonsToServer(Skeleton[] skeletons)
         {
@@ -161,6 +167,10 @@ namespace KinectClient
                 catch (Exception e)
                 {
                     Logger.Error("Error sending skeletons", e.ToString());
+                    if (ServiceClient.State == System.ServiceModel.CommunicationState.Faulted)
+                    {
+                        isClientConnected = false;
+                    }
                 }
             }
         }
