@@ -55,10 +55,13 @@ namespace ARShooter
         private void button1_Click(object sender, RoutedEventArgs e)
         {
             // On reset the running server thread is aborted and a new thread runs StartNewGame on
-            // the same Server object.
+            // the same Server object, once the old one has ended. A thread that waits in Accept for
+            // a phone takes the abort only when the new round closes the listening socket, so the
+            // wait for it is bounded.
             if (_GameStarted)
             {
                 _ServerThread.Abort();
+                _ServerThread.Join(1000);
                 this.StartNewGame();
 
                 // Lets the sensor handler make visualizers for the players of the new round.
