@@ -73,7 +73,7 @@ namespace ARShooter.Tests
         }
 
         /// <summary>
-        /// Drops the connection at once (a reset), as a phone that loses its network may.
+        /// Drops the connection at once with a reset rather than a plain close.
         /// </summary>
         public void Reset()
         {
