@@ -12,7 +12,7 @@ using SharedCode;
 namespace ShooterKinect.UI.Setups
 {
     /// <summary>
-    /// Interaction logic for firstkinectanglesetup.xaml
+    /// Interaction logic for FirstKinectAngleSetup.xaml
     /// </summary>
     public partial class FirstKinectAngleSetup : UserControl
     {
