@@ -11,14 +11,14 @@ namespace Server
         /// <summary>
         /// Value is in milliseconds.
         /// </summary>
-        public const int UPDATE_INTERVAL_PALYERS_POSITION = 200;//200 milliseconds
+        public const int UPDATE_INTERVAL_PLAYERS_POSITION = 200;//200 milliseconds
         public const float COLLISION_DISTANCE_IN_METERS = 0.4f;
 
         /// <summary>
         /// Joins ids with the separator, for example {1,2,3} with ":" gives "1:2:3"; an empty array
         /// gives an empty string.
         /// </summary>
-        public static string ArrayToString(int[] objlist, string sperator)
+        public static string ArrayToString(int[] objlist, string separator)
         {
             string sResult = "";
             object o;
@@ -28,7 +28,7 @@ namespace Server
                 if (sResult == "")
                     sResult += o.ToString();
                 else
-                    sResult = sResult + sperator + o.ToString();
+                    sResult = sResult + separator + o.ToString();
             }
 
             return sResult;

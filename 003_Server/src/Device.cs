@@ -114,12 +114,12 @@ using System.Collections.Generic;
             return s.Trim(); 
         }
 
-        private void SetupDataReadListner()
+        private void SetupDataReadListener()
         {
             ReadDataObject rdo = new ReadDataObject();
             rdo.thisSocket = _tcpSocket;
 
-            // Each receive handles one buffer and then rearms itself through HandleDrviceMessage,
+            // Each receive handles one buffer and then rearms itself through HandleDeviceMessage,
             // until a read of zero bytes or a broken connection shows that the phone has gone.
             _tcpSocket.BeginReceive(rdo.dataBuffer, 0, rdo.dataBuffer.Length,
              SocketFlags.None, new AsyncCallback(OnDataReceived), rdo);
@@ -148,7 +148,7 @@ using System.Collections.Generic;
             Decoder d = Encoding.UTF8.GetDecoder();
             d.GetChars(rdo.dataBuffer, 0, recv, mychars, 0);
             String s = new String(mychars);
-            HandleDrviceMessage(s.Trim().ToString());
+            HandleDeviceMessage(s.Trim().ToString());
 
         }
                 
@@ -167,15 +167,15 @@ using System.Collections.Generic;
                 // Sends the allowed ids joined by colons and expects a reply of the form name:id,
                 // for example "Ann:2".
                 string  Response = SendAndReply("ID:" + ComCode.ArrayToString(idList, ":"));
-                string[] sSeperatedId = Response.Split(':');
+                string[] sSeparatedId = Response.Split(':');
                 int playerId;
                 // A reply without a second field or with a non-numeric id is rejected and the
                 // player is left unchanged.
-                if (sSeperatedId.Length < 2 || !int.TryParse(sSeperatedId[1], out playerId))
+                if (sSeparatedId.Length < 2 || !int.TryParse(sSeparatedId[1], out playerId))
                 {
                     return false;
                 }
-                _Player.Name = sSeperatedId[0];
+                _Player.Name = sSeparatedId[0];
                 _Player.Id = playerId;
                 return true;
             }
@@ -200,7 +200,7 @@ using System.Collections.Generic;
             Send("GO");
 
             //enter a shooting mod event listener
-            SetupDataReadListner();
+            SetupDataReadListener();
             
             Logger.Log(LogType.State, PlayerTag, "Player in the ground and started to shoot!!!"); 
             return true;
@@ -223,7 +223,7 @@ using System.Collections.Generic;
         #region ReactionToDeviceMessages
 
 
-        private  void HandleDrviceMessage(string sMessage)
+        private  void HandleDeviceMessage(string sMessage)
         {
             
             // Any message beginning with shoot, in any case, triggers a shot; other messages are
@@ -234,7 +234,7 @@ using System.Collections.Generic;
             }
 
             //now listen the devices as long as it's still running
-            SetupDataReadListner();
+            SetupDataReadListener();
         }
 
         private void HandleShoot()

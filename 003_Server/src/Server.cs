@@ -44,15 +44,15 @@ namespace Server
         }
 
         private IProvideKinectData _PlayerPositioner;
-        public IProvideKinectData KinectPlayerPostioner
+        public IProvideKinectData KinectPlayerPositioner
         {
             get { return _PlayerPositioner; }
             set { _PlayerPositioner = value; }
         }
 
         private Socket _listeningSocket;
-        private bool _TCPSockectInstantiated;
-        private bool _UDPSockectInstantiated;
+        private bool _TCPSocketInstantiated;
+        private bool _UDPSocketInstantiated;
         private ShooterGame _ShooterGame;
         private int _UniqueId;
 
@@ -110,11 +110,11 @@ namespace Server
             if (MaxNumOfPlayersAllowed > 6)
             { MaxNumOfPlayersAllowed = 6; }
 
-            KinectPlayerPostioner = playerPositioner;
+            KinectPlayerPositioner = playerPositioner;
             // Creates SGame, which Go and StartNewGame use without a null check.
             ResetServer(); // Reset Server;
-            _TCPSockectInstantiated = false;
-            _UDPSockectInstantiated = false;
+            _TCPSocketInstantiated = false;
+            _UDPSocketInstantiated = false;
             CurrentInstance = this;
         }
         /// <summary>
@@ -131,7 +131,7 @@ namespace Server
             Log("Variables Reinstantiated!");
             Go();
 
-            Thread t = new Thread(ServerStatusAndResoursesChecker);
+            Thread t = new Thread(ServerStatusAndResourcesChecker);
             t.Start();
             t.Join();
             SGame.Status = GameStatus.TOREPLAYE;
@@ -173,22 +173,22 @@ namespace Server
         {
             // The discovery thread binds UDP port 1235 once per Server; the flag keeps later
             // rounds from binding it again.
-            if (!_UDPSockectInstantiated)
+            if (!_UDPSocketInstantiated)
             {
                 Thread t = new Thread(SetupUDPNetworkDiscovery);
                 t.Start();
-                _UDPSockectInstantiated = true;
+                _UDPSocketInstantiated = true;
             }
             // The previous listening socket must be closed before port 1234 is bound again, or
             // Bind fails because the address is in use.
-            if (_TCPSockectInstantiated)
+            if (_TCPSocketInstantiated)
             {
                 _listeningSocket.Close();
             }
             _listeningSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Any, 1234);
             _listeningSocket.Bind(ipEndPoint);
-            _TCPSockectInstantiated = true;
+            _TCPSocketInstantiated = true;
             _listeningSocket.Listen(MAX_NUMBER_PENDING_CONN_REQ);
             Log("Socket was Instantiated and The Server started listning");
             // With onePlayer at 1, one connection fewer is awaited and the sensor wait below is
@@ -297,7 +297,7 @@ namespace Server
         /// <summary>
         /// Returns once the round is played out: in gameplay with at most one player left.
         /// </summary>
-        private void ServerStatusAndResoursesChecker()
+        private void ServerStatusAndResourcesChecker()
         {
             while (SGame.Status != GameStatus.GAMEPLAY || SGame.GetPlayersCount() > 1)
             {
@@ -323,7 +323,7 @@ namespace Server
             _startShooting.Set();
             Thread.Sleep(200);
             ShooterKinect.Kinect.SensorsHandler.CurrentInstance.StartGame();
-            Thread t = new Thread(PositionChangedHander);
+            Thread t = new Thread(PositionChangedHandler);
             _ThreadsList.Add(t);
             t.Start();
         }
@@ -339,7 +339,7 @@ namespace Server
         /// About five times a second, checks each player against the pickups and sends that player
         /// its state and the changed pickups.
         /// </summary>
-        private void PositionChangedHander()
+        private void PositionChangedHandler()
         {
             while (true)
             {

@@ -34,19 +34,19 @@ namespace Server.Game
             // passing near the limbs can also count as hits.
             BoundingBox boundingboxTarget = BoundingBox.CreateFromPoints(v3TargetSkeList);
 
-            Vector3 uitvec_shooterGunOri = shooterGunOriUnitVector(shooterSkeleton);
+            Vector3 unitvec_shooterGunOri = shooterGunOriUnitVector(shooterSkeleton);
 
            
             // The ray starts at the left shoulder but points along the left forearm direction.
             Vector3 shooterGunStart = fromJointToVector3(shooterSkeleton.Joints[JointType.ShoulderLeft]);
             // the ray create from the shooter gun;
-            Ray rayGun = new Ray(shooterGunStart, uitvec_shooterGunOri);
+            Ray rayGun = new Ray(shooterGunStart, unitvec_shooterGunOri);
             // Any intersection counts as a hit, including targets behind the ray origin only when
             // the box contains the origin; distance is not limited.
-            float? intersecionDistance = rayGun.Intersects(boundingboxTarget);
-            Logger.Log(LogType.State, "ShootingCode Hit Value:", intersecionDistance.ToString());
+            float? intersectionDistance = rayGun.Intersects(boundingboxTarget);
+            Logger.Log(LogType.State, "ShootingCode Hit Value:", intersectionDistance.ToString());
 
-            if (intersecionDistance == null)
+            if (intersectionDistance == null)
                 return false;
             else
                 return true;

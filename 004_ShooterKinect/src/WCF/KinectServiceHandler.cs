@@ -98,7 +98,7 @@ namespace ShooterKinect.WCF
             }
         }
 
-        public void StopSerice()
+        public void StopService()
         {
             if (Hostservice.State == CommunicationState.Opened)
             {
