@@ -75,7 +75,7 @@ namespace ARShooter
                 
                 // The server is built only on the first click, so later resets reuse this instance
                 // and its sensor handler.
-                this.game = new Server.Server(MultipleKinectHandler.CurrentInstance, 2);
+                this.game = new Server.Server(MultipleKinectHandler.CurrentInstance, ComCode.DEFAULT_NUMBER_OF_PLAYERS);
                 this.StartNewGame();
             }
             this.DataContext = this.game;

@@ -103,12 +103,12 @@ namespace Server
             }
         }
 
-        public Server(IProvideKinectData playerPositioner, int iMaxNumOfPlayers = 2)
+        public Server(IProvideKinectData playerPositioner, int iMaxNumOfPlayers = ComCode.DEFAULT_NUMBER_OF_PLAYERS)
         {
             // Clamps the player count to the range 2 to 6, e.g. 1 becomes 2 and 9 becomes 6.
             MaxNumOfPlayersAllowed = (iMaxNumOfPlayers > 2) ? iMaxNumOfPlayers : 2;
-            if (MaxNumOfPlayersAllowed > 6)
-            { MaxNumOfPlayersAllowed = 6; }
+            if (MaxNumOfPlayersAllowed > ComCode.KINECT_MAX_NUMBER_OF_PLAYERS)
+            { MaxNumOfPlayersAllowed = ComCode.KINECT_MAX_NUMBER_OF_PLAYERS; }
 
             KinectPlayerPositioner = playerPositioner;
             // Creates SGame, which Go and StartNewGame use without a null check.
@@ -186,7 +186,7 @@ namespace Server
                 _listeningSocket.Close();
             }
             _listeningSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Any, 1234);
+            IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Any, ComCode.SERVER_LISTENING_PORT);
             _listeningSocket.Bind(ipEndPoint);
             _TCPSocketInstantiated = true;
             _listeningSocket.Listen(MAX_NUMBER_PENDING_CONN_REQ);
@@ -424,7 +424,7 @@ namespace Server
                 {
                     SGame.Field.HealthPackagesList.Remove(healthpack);
                 }
-                Thread.Sleep(200);
+                Thread.Sleep(ComCode.UPDATE_INTERVAL_PLAYERS_POSITION);
             }
         }
         /// <summary>
@@ -518,7 +518,7 @@ namespace Server
         public void SetupUDPNetworkDiscovery()
         {
             byte[] data = new byte[1024];
-            IPEndPoint ipep = new IPEndPoint(IPAddress.Any, 1235);
+            IPEndPoint ipep = new IPEndPoint(IPAddress.Any, ComCode.SERVER_DISCOVERY_LISTENING_PORT);
             Socket UDPSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             UDPSocket.Bind(ipep);
             IPEndPoint Sender = new IPEndPoint(IPAddress.Any, 0);
