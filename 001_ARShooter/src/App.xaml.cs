@@ -14,7 +14,7 @@ namespace ARShooter
             // cleanup.
             ShooterKinect.Kinect.SensorsHandler.CurrentInstance.DisconnectFromAllSensors();
 
-            System.Environment.Exit(0); ;
+            System.Environment.Exit(0);
         }
 
         private void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)

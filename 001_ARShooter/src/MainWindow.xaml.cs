@@ -48,9 +48,9 @@ namespace ARShooter
         {
             gameViewer.Visibility = System.Windows.Visibility.Hidden;
             
-            // Reads the handler's CurrentInstance when the window loads, before any game is
-            // started; the value itself is not kept.
-            var k2 = MultipleKinectHandler.CurrentInstance;
+            // Reading CurrentInstance when the window loads makes the handler before any game is
+            // started: it opens the host for remote sensors and loads MainSettings.txt.
+            _ = MultipleKinectHandler.CurrentInstance;
         }
         private void button1_Click(object sender, RoutedEventArgs e)
         {

@@ -21,14 +21,12 @@ namespace Server
         public static string ArrayToString(int[] objlist, string separator)
         {
             string sResult = "";
-            object o;
             foreach (int id in objlist)
             {
-                o = id;
                 if (sResult == "")
-                    sResult += o.ToString();
+                    sResult += id.ToString();
                 else
-                    sResult = sResult + separator + o.ToString();
+                    sResult = sResult + separator + id.ToString();
             }
 
             return sResult;

@@ -86,8 +86,7 @@ using System.Collections.Generic;
         /// </summary>
         private string SendAndReply(string sMessage)
         {
-            bool out_send =Send(sMessage);
-            if (out_send)
+            if (Send(sMessage))
             {
                 return ReadBlockingData();
             }
@@ -148,7 +147,7 @@ using System.Collections.Generic;
             Decoder d = Encoding.UTF8.GetDecoder();
             d.GetChars(rdo.dataBuffer, 0, recv, mychars, 0);
             String s = new String(mychars);
-            HandleDeviceMessage(s.Trim().ToString());
+            HandleDeviceMessage(s.Trim());
 
         }
                 

@@ -352,8 +352,7 @@ namespace Server
                     XYZPosition pplayer;
                     if (player.Visualizer != null)
                     {
-                        SkeletonPoint pj = player.Visualizer.Position;
-                        pplayer=new XYZPosition(pj.X, player.Visualizer.Position.Y, player.Visualizer.Position.Z);
+                        pplayer=new XYZPosition(player.Visualizer.Position.X, player.Visualizer.Position.Y, player.Visualizer.Position.Z);
                     }
                     else
                     {
@@ -522,7 +521,7 @@ namespace Server
             Socket UDPSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             UDPSocket.Bind(ipep);
             IPEndPoint Sender = new IPEndPoint(IPAddress.Any, 0);
-            EndPoint Remote = (EndPoint)Sender;
+            EndPoint Remote = Sender;
             int recv;
             while (true)
             {

@@ -66,9 +66,6 @@ namespace KinectClient.SetupUI
         {
             if (Vector3D != null)
             {
-                float tx = textBoxX.Text.ToRadianFromDegreeString();
-                float ty = textBoxY.Text.ToRadianFromDegreeString();
-                float tz = textBoxZ.Text.ToRadianFromDegreeString();
                 ClientKinectHandler.CurrentInstance.CurrentSetup.KinectOrientation = new Vector3(textBoxX.Text.ToRadianFromDegreeString(), textBoxY.Text.ToRadianFromDegreeString(), textBoxZ.Text.ToRadianFromDegreeString());
                 ClientKinectHandler.CurrentInstance.CurrentSetup.SetupOrientation = true;
                 

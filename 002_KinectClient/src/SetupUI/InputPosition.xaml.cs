@@ -75,9 +75,6 @@ namespace KinectClient.SetupUI
         {
             if (Vector3D != null)
             {
-                float tx = StringToFloat(textBoxX.Text);
-                float ty = StringToFloat(textBoxY.Text);
-                float tz = StringToFloat(textBoxZ.Text);
                 ClientKinectHandler.CurrentInstance.CurrentSetup.KinectSensorPosition = new Vector3(StringToFloat(textBoxX.Text), StringToFloat(textBoxY.Text), StringToFloat(textBoxZ.Text));
                 ClientKinectHandler.CurrentInstance.CurrentSetup.SetupPosition = true;
             }

@@ -59,8 +59,7 @@ namespace Server.Game
             List<Vector3> v3SkeList = new List<Vector3>();
             foreach (Joint joi in playerSkel.Joints)
             {
-               Vector3 v3= fromJointToVector3(joi);
-               v3SkeList.Add(v3);
+               v3SkeList.Add(fromJointToVector3(joi));
             
             }
             return v3SkeList;
@@ -84,9 +83,7 @@ namespace Server.Game
         // Convert Kinect joints to x, y, z positions.
         private static Vector3 fromJointToVector3(Joint joint)
         {
-            SkeletonPoint sPosition = joint.Position;
-            Vector3 v3JointPosition = new Vector3(sPosition.X, sPosition.Y, sPosition.Z);
-            return v3JointPosition;
+            return new Vector3(joint.Position.X, joint.Position.Y, joint.Position.Z);
         }
 
         //------------------------------------------------------------------------
@@ -111,8 +108,7 @@ namespace Server.Game
             // Rotations apply in X, then Y, then Z order under XNA row-vector convention; changing
             // the order changes the result.
             Matrix rotationMatrix = Matrix.CreateRotationX(rotationX) * Matrix.CreateRotationY(rotationY) * Matrix.CreateRotationZ(rotationZ);
-            Vector3 transformedVec = Vector3.Transform(vec, rotationMatrix);
-            return transformedVec;
+            return Vector3.Transform(vec, rotationMatrix);
         }
 
         // Rotate some Vector3 point according to kinect's orientation
@@ -120,9 +116,9 @@ namespace Server.Game
         {
             // Orientation is read from the sensor setup on every call, so changes take effect at
             // once.
-            KinectRotationX = (float)SensorsHandler.CurrentInstance.CurrentSetup.KinectOrientation.X;
-            KinectRotationY = (float)SensorsHandler.CurrentInstance.CurrentSetup.KinectOrientation.Y;
-            KinectRotationZ = (float)SensorsHandler.CurrentInstance.CurrentSetup.KinectOrientation.Z;
+            KinectRotationX = SensorsHandler.CurrentInstance.CurrentSetup.KinectOrientation.X;
+            KinectRotationY = SensorsHandler.CurrentInstance.CurrentSetup.KinectOrientation.Y;
+            KinectRotationZ = SensorsHandler.CurrentInstance.CurrentSetup.KinectOrientation.Z;
             Vector3 position_rotated = RotateVector3(point, KinectRotationX, KinectRotationY, KinectRotationZ);
 
             // Y and Z are swapped so that the depth axis becomes the second component of the

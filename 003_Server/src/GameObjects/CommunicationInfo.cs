@@ -44,11 +44,11 @@ namespace Server.GameObjects
                     // MovableObject in MovableObjectsList can be serialized polymorphically; a new
                     // subclass added to the list must be registered here or WriteObject throws.
                     var s = new DataContractJsonSerializer(this.GetType(),
-                            new List<System.Type>()
+                            new System.Type[]
                             {
                                 typeof(HealthPackage),
                                 typeof(PlayerInfo)
-                            }.ToArray()); 
+                            }); 
                     ms = new MemoryStream();  
                     // Seriallizes the object into memory  
                     s.WriteObject(ms, this);   

@@ -232,7 +232,7 @@ namespace ShooterKinect.Kinect
                 // not reached.
                 Sensor.AudioSource.Stop();
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
         }

@@ -49,9 +49,7 @@ namespace ShooterKinect.WCF
             {
                 var mb = new System.ServiceModel.Description.ServiceMetadataBehavior();
 
-                System.ServiceModel.ServiceBehaviorAttribute serviceAttribute = null;
-
-                serviceAttribute = Hostservice.Description.Behaviors.FirstOrDefault(b => b is ServiceBehaviorAttribute) as ServiceBehaviorAttribute;
+                ServiceBehaviorAttribute serviceAttribute = Hostservice.Description.Behaviors.FirstOrDefault(b => b is ServiceBehaviorAttribute) as ServiceBehaviorAttribute;
 
                 if (serviceAttribute == null)
                 {

@@ -29,7 +29,7 @@ namespace ShooterKinect.UI.Setups
             {
                 this.image1.Source = new BitmapImage(new System.Uri(System.Environment.CurrentDirectory + "\\Resources\\KinectAngleSetupPicture.jpg"));
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             { 
                 
             }

@@ -27,13 +27,6 @@ namespace ShooterKinect.UI.Setups
 
         private void buttonSet_Click(object sender, RoutedEventArgs e)
         {
-            Vector3 Position = new Vector3();
-
-            
-            Position.X = StringToFloat(textBoxX.Text);
-            Position.Y = StringToFloat(textBoxY.Text);
-            Position.Z = StringToFloat(textBoxZ.Text);
-
             SensorsHandler.CurrentInstance.CurrentSetup.KinectSensorPosition = new Vector3(StringToFloat(textBoxX.Text), StringToFloat(textBoxY.Text), StringToFloat(textBoxZ.Text));
             SensorsHandler.CurrentInstance.CurrentSetup.SetupPosition = true;
         }
