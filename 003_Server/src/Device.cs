@@ -12,7 +12,7 @@ using System.Collections.Generic;
     public class Device: NotifyObject
     {
         private int _DeviceId;
-        private Socket _tcpSocket;
+        private Socket _CommunicationSocket;
         public GamePlayer _Player;
         private ManualResetEvent _PlayerDeath;
         
@@ -44,10 +44,10 @@ using System.Collections.Generic;
 
         public Socket CommunicationSocket
         {
-            get { return _tcpSocket; }
+            get { return _CommunicationSocket; }
             set
             {
-                _tcpSocket = value;
+                _CommunicationSocket = value;
             }
         }
 
@@ -116,11 +116,11 @@ using System.Collections.Generic;
         private void SetupDataReadListener()
         {
             ReadDataObject rdo = new ReadDataObject();
-            rdo.thisSocket = _tcpSocket;
+            rdo.thisSocket = _CommunicationSocket;
 
             // Each receive handles one buffer and then rearms itself through HandleDeviceMessage,
             // until a read of zero bytes or a broken connection shows that the phone has gone.
-            _tcpSocket.BeginReceive(rdo.dataBuffer, 0, rdo.dataBuffer.Length,
+            _CommunicationSocket.BeginReceive(rdo.dataBuffer, 0, rdo.dataBuffer.Length,
              SocketFlags.None, new AsyncCallback(OnDataReceived), rdo);
         }
 

@@ -43,11 +43,11 @@ namespace Server
             set { _MaxNumOfPlayersAllowed = value; }
         }
 
-        private IProvideKinectData _PlayerPositioner;
+        private IProvideKinectData _KinectPlayerPositioner;
         public IProvideKinectData KinectPlayerPositioner
         {
-            get { return _PlayerPositioner; }
-            set { _PlayerPositioner = value; }
+            get { return _KinectPlayerPositioner; }
+            set { _KinectPlayerPositioner = value; }
         }
 
         private Socket _listeningSocket;

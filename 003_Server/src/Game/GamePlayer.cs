@@ -15,7 +15,7 @@ namespace Server.Game
         private Device  _Device;
         private bool _IsEnabled;
         private PlayerVisualizer _Visualizer;
-        private Thread _PlayerThread;
+        private Thread _DeviceThread;
        
         /// <summary>
         /// A null device is allowed; the back-reference to this player is only set when a device is
@@ -144,8 +144,8 @@ namespace Server.Game
 
         public Thread DeviceThread
         {
-            get { return _PlayerThread; }
-            set { _PlayerThread = value; }
+            get { return _DeviceThread; }
+            set { _DeviceThread = value; }
         }
     }
 }

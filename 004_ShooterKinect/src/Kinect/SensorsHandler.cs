@@ -226,9 +226,9 @@ namespace ShooterKinect.Kinect
                     List<Skeleton> newSkel = new List<Skeleton>();
                     newSkel.AddRange(SkeletonsWithPosition);
 
-                    // Despite the name, these are all players that already have a skeleton.
-                    List<PlayerVisualizer> notSetVisualizer = Visualizers.CurrentInstance.AllVisualizers.Where(s=>s.HasSkeleton).ToList();
-                    List<Skeleton> connectedSkeletons = (from person in notSetVisualizer
+                    // All players that already have a skeleton.
+                    List<PlayerVisualizer> playersWithSkeleton = Visualizers.CurrentInstance.AllVisualizers.Where(s=>s.HasSkeleton).ToList();
+                    List<Skeleton> connectedSkeletons = (from person in playersWithSkeleton
                                                          from skeletons in newSkel
                                                          where person.KinectTrackingID == skeletons.TrackingId
                                                          select skeletons).ToList();
@@ -241,10 +241,10 @@ namespace ShooterKinect.Kinect
                         newSkel.Remove(connected);
                     }
                     //NotSetVisualizer is a visualizer which has not been connected to a KinectSkeleton
-                    if (IsOnlySensor && connectedSkeletons.Count != notSetVisualizer.Count)
+                    if (IsOnlySensor && connectedSkeletons.Count != playersWithSkeleton.Count)
                     {
                         var notSetVisList = new List<PlayerVisualizer>();                       
-                        foreach (PlayerVisualizer dude in notSetVisualizer)
+                        foreach (PlayerVisualizer dude in playersWithSkeleton)
                         {
                             bool found = false;
                             foreach(Skeleton skel in connectedSkeletons)
